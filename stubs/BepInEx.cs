@@ -1,4 +1,4 @@
-// Stand-in for BepInEx: plug-in attributes, logger and settings file.
+// Stand-in for BepInEx.
 using System;
 using System.IO;
 using System.Linq;
