@@ -81,14 +81,14 @@ namespace SamModel
                 }
                 // The target folder sits directly beside the plugin, so the moved file ends up in
                 // a place the search above accepts on the next start.
-                string findFolder = Path.Combine(directory, "moresuits");
-                Directory.CreateDirectory(findFolder);
+                string targetFolder = Path.Combine(directory, "moresuits");
+                Directory.CreateDirectory(targetFolder);
                 // Copy then delete rather than move, so an existing Sam.png in the target is
                 // overwritten; if the delete fails, both copies remain and the next start returns
                 // early.
-                File.Copy(existing[0], Path.Combine(findFolder, "Sam.png"), true);
+                File.Copy(existing[0], Path.Combine(targetFolder, "Sam.png"), true);
                 File.Delete(existing[0]);
-                Log.LogInfo("Moved Sam.png into " + findFolder + ".");
+                Log.LogInfo("Moved Sam.png into " + targetFolder + ".");
             }
             catch (Exception e)
             {
