@@ -115,7 +115,7 @@ namespace SamModel
 
             try
             {
-                float stopwatch = Time.realtimeSinceStartup;
+                float startTime = Time.realtimeSinceStartup;
                 SamAssets.Build();
                 // Blank entries are skipped, so "Sam, ,Other" registers two suits and an empty
                 // setting registers none.
@@ -126,7 +126,7 @@ namespace SamModel
                     ModelReplacementAPI.RegisterSuitModelReplacement(name, typeof(SamReplacement));
                     Log.LogInfo("Suit '" + name + "' now wears the Sam model.");
                 }
-                Log.LogInfo("Sam model ready in " + (Time.realtimeSinceStartup - stopwatch).ToString("0.0") + " s.");
+                Log.LogInfo("Sam model ready in " + (Time.realtimeSinceStartup - startTime).ToString("0.0") + " s.");
             }
             catch (Exception e)
             {
